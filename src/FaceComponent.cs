@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FaceComponent : MonoBehaviour 
+{
+	private Material colorMaterial;
+	private Material borderMaterial;
+}

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using SA.Common.Pattern;
-using ArabicSupport;
 using System.Collections;
 using System.Collections.Generic;
 using I2.Loc;

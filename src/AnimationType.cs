@@ -1,0 +1,6 @@
+public enum AnimationType
+{
+	Move,
+	Rotate,
+	Scale
+}

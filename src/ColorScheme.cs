@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ColorScheme
+{
+	// Colors of the three face pairs, then of the UI
+	public Color[] colors;
+}

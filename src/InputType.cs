@@ -1,0 +1,5 @@
+public enum InputType
+{
+	Touch,
+	Mouse
+}

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 
 public static class Program
 {
@@ -53,9 +54,9 @@ public static class Program
 		}
 		switch(words[0])
 		{
-			case "down": Host.TouchDown(Point(words)); Frames(1); break;
-			case "move": Host.TouchMove(Point(words)); Frames(1); break;
-			case "up": Host.TouchUp(); Frames(1); break;
+			case "down": Host.TouchDown(Point(words)); Pointer(0, Point(words)); Frames(1); break;
+			case "move": Host.TouchMove(Point(words)); Pointer(1, Point(words)); Frames(1); break;
+			case "up": Host.TouchUp(); Pointer(2, default(Vector2)); Frames(1); break;
 			case "key": Host.KeyUp(Enum.Parse<KeyCode>(words[1])); Frames(1); break;
 			case "click": Click(words[1], words.Length > 2 ? words[2] : null); Frames(1); break;
 			case "wait": Frames((int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / FrameTime)); break;
@@ -126,6 +127,56 @@ public static class Program
 				line += " \"" + text.text + "\"";
 			}
 			Host.Log(line);
+		}
+	}
+
+	// ---- UI pointer and drags (Unity's EventSystem part, for the menu's bars), before the frame's updates ----
+	// Down: pointer-enter handlers under the finger hear it; inside an enabled ScrollRect of Scenes.Drags a drag begins
+	// (its EventTrigger callback hears true). Move: the content follows the finger horizontally. Up: exit, drag ends (false).
+	static ScrollRect dragView;
+	static float dragOffset;
+	static IPointerExitHandler[] entered = new IPointerExitHandler[0];
+
+	static bool Inside(RectTransform r, Vector2 p)
+	{
+		Rect rect = r.rect;
+		Vector2 d = p - (Vector2)r.position;
+		return d.x >= rect.x && d.x < rect.x + rect.width && d.y >= rect.y && d.y < rect.y + rect.height;
+	}
+
+	static void Pointer(int phase, Vector2 p)
+	{
+		if(phase == 0)
+		{
+			GameObject[] under = Host.Objects.Where(o => o.activeInHierarchy && o.transform is RectTransform r && Inside(r, p)).ToArray();
+			foreach(IPointerEnterHandler handler in under.SelectMany(o => o.GetComponents<IPointerEnterHandler>()))
+			{
+				handler.OnPointerEnter(new PointerEventData());
+			}
+			entered = under.SelectMany(o => o.GetComponents<IPointerExitHandler>()).ToArray();
+			dragView = Scenes.Drags.Keys.FirstOrDefault(v => v.isActiveAndEnabled && under.Contains(v.gameObject));
+			if(dragView != null)
+			{
+				dragOffset = dragView.content.localPosition.x - p.x;
+				Scenes.Drags[dragView](true);
+			}
+		}
+		else if(phase == 1 && dragView && dragView.isActiveAndEnabled)
+		{
+			dragView.content.localPosition = new Vector3(p.x + dragOffset, dragView.content.localPosition.y, 0);
+		}
+		else if(phase == 2)
+		{
+			foreach(IPointerExitHandler handler in entered.Where(h => (Component)h))
+			{
+				handler.OnPointerExit(new PointerEventData());
+			}
+			entered = new IPointerExitHandler[0];
+			if(dragView)
+			{
+				Scenes.Drags[dragView](false);
+			}
+			dragView = null;
 		}
 	}
 }

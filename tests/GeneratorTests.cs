@@ -16,9 +16,11 @@ public class GeneratorTests
 		return level;
 	}
 
+	// the inner cells seen through a pair, in its base frame: Orange (y, z), Green (z, x), Red (y, x)
 	static HashSet<string> Shadow(Level level, Puzzle puzzle)
 	{
-		return new HashSet<string>(level.Inners.Values.Select(c => c.ToCoordinate(puzzle.Color).ToString()));
+		return new HashSet<string>(level.Inners.Values.Select(c => puzzle.Color == Puzzle.Type.Orange ? c.y + "," + c.z
+			: puzzle.Color == Puzzle.Type.Green ? c.z + "," + c.x : c.y + "," + c.x));
 	}
 
 	// number of pieces covering each cell of a face pair, pieces put back (or left) where they are

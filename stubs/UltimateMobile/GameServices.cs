@@ -64,24 +64,24 @@ public class UM_GameServiceManager : SA.Common.Pattern.Singleton<UM_GameServiceM
 		{
 			connecting = false;
 			IsConnected = true;
-			Host.Log("GameServices: signed in");
+			Host.Log?.Invoke("GameServices: signed in");
 			OnPlayerConnected();
 		});
 	}
 
 	public void ShowLeaderBoardsUI()
 	{
-		Host.Log("GameServices: show leaderboards");
+		Host.Log?.Invoke("GameServices: show leaderboards");
 	}
 
 	public void ShowLeaderBoardUI(string id)
 	{
-		Host.Log("GameServices: show leaderboard " + id);
+		Host.Log?.Invoke("GameServices: show leaderboard " + id);
 	}
 
 	public void SubmitScore(string id, long score)
 	{
-		Host.Log("GameServices: submit " + id + " " + score);
+		Host.Log?.Invoke("GameServices: submit " + id + " " + score);
 		Dictionary<string, long> scores = LoadScores();
 		long best;
 		if (scores.TryGetValue(id, out best) && best >= score) return;
@@ -107,6 +107,6 @@ public static class UM_ShareUtility
 {
 	public static void ShareMedia(string caption, string message)
 	{
-		Host.Log("Share: " + message);
+		Host.Log?.Invoke("Share: " + message);
 	}
 }

@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+// Plays a level scene through the example as a player would: turns the cube and drags pieces with typed touches
+public static class Player
+{
+	public static void Run(params string[] lines)
+	{
+		foreach(string line in lines)
+		{
+			Program.Run(line);
+		}
+	}
+
+	public static GridController[] Grids()
+	{
+		GridSystem g = Object.FindObjectOfType<GridSystem>();
+		return new[] { g.positiveX, g.negativeX, g.positiveY, g.negativeY, g.positiveZ, g.negativeZ };
+	}
+
+	public static SelectableComponent[] Pieces(GridController grid)
+	{
+		return Object.FindObjectOfType<DragDropSystem>().parentPieces.Cast<Transform>().Select(t => t.GetComponent<SelectableComponent>())
+			.Where(p => Mathf.Abs(Vector3.Dot(p.transform.position - grid.transform.position, grid.transform.position)) < 0.01f).ToArray();
+	}
+
+	// Centre of cell (row, column) of a grid, also past its edge
+	public static Vector3 Cell(GridController grid, int row, int column)
+	{
+		CellComponent[,] cells = grid.cellArray;
+		return cells[0, 0].cellPosition + (cells[1, 0].cellPosition - cells[0, 0].cellPosition) * row + (cells[0, 1].cellPosition - cells[0, 0].cellPosition) * column;
+	}
+
+	static string At(Vector3 world)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
+		return Mathf.RoundToInt(s.x) + " " + Mathf.RoundToInt(s.y);
+	}
+
+	// Turns the cube with drags off the cube until the grid's face looks at the camera
+	public static void TurnTo(GridController grid)
+	{
+		CameraSystem cameraSystem = Object.FindObjectOfType<CameraSystem>();
+		for(int i = 0; i < 12 && cameraSystem.currentGridController != grid; i++)
+		{
+			Run("down 100 200", i % 4 == 3 ? "move 100 560" : "move 460 200", "up", "wait 1");
+		}
+	}
+
+	// Drags a piece by one of its cubes so that its corner lands on (row, column) of the face in front
+	public static void Move(SelectableComponent piece, int row, int column)
+	{
+		GridController grid = Object.FindObjectOfType<CameraSystem>().currentGridController;
+		int i = 0, j = 0;
+		while(piece.collisionCheckData[i, j] == 0)
+		{
+			j = (j + 1) % piece.numberOfColumns;
+			i += j == 0 ? 1 : 0;
+		}
+		Vector3 from = Cell(grid, piece.locationRow + i, piece.locationColumn + j), to = Cell(grid, row + i, column + j);
+		Run("down " + At(from), "move " + At(Vector3.Lerp(from, to, 0.5f)), "move " + At(to), "up", "wait 0.5");
+	}
+
+	// Finds where every piece of a face pair goes and moves them there, face by face
+	public static void SolvePair(int pair)
+	{
+		GridController[] grids = Grids();
+		GridController[] faces = { grids[pair * 2], grids[pair * 2 + 1] };
+		int n = faces[0].numberOfCells;
+		// Cells seen through the cube: a cell of the positive face and its twin on the negative face share an index
+		List<int>[] twin = faces.Select(f => f.cellArray.Cast<CellComponent>().Select(c => Index(faces[0], c.cellPosition, pair)).ToList()).ToArray();
+		Cell3DComponent[,,] inner = Object.FindObjectOfType<Grid3DController>().cell3DArray;
+		HashSet<int> shadow = new HashSet<int>(Object.FindObjectOfType<Level3DSystem>().loadObject.Select(v => Index(faces[0], inner[(int)v.x, (int)v.y, (int)v.z].cellPosition, pair)));
+		List<(int face, SelectableComponent piece)> pieces = new List<(int, SelectableComponent)>();
+		for(int f = 0; f < 2; f++)
+		{
+			pieces.AddRange(Pieces(faces[f]).Select(p => (f, p)));
+		}
+		int[] targets = new int[pieces.Count];
+		Search(0, pieces, targets, new bool[n * n], twin, shadow, n);
+
+		for(int f = 0; f < 2; f++)
+		{
+			TurnTo(faces[f]);
+			for(int k = 0, moves = 0; k < pieces.Count && moves < 20; k++)
+			{
+				SelectableComponent p = pieces[k].piece;
+				int target = targets[k];
+				if(pieces[k].face != f || p.locationRow * n + p.locationColumn == target)
+				{
+					continue;
+				}
+				moves++;
+				bool free = Fits(faces[f], p, target / n, target % n);
+				Move(p, free ? target / n : Free(faces[f], p) / n, free ? target % n : Free(faces[f], p) % n);
+				k = -1;
+			}
+		}
+	}
+
+	static int Index(GridController grid, Vector3 position, int axis)
+	{
+		foreach(CellComponent c in grid.cellArray)
+		{
+			Vector3 d = c.cellPosition - position;
+			d[axis] = 0;
+			if(d.magnitude < 0.01f)
+			{
+				return c.row * grid.numberOfCells + c.column;
+			}
+		}
+		return -1;
+	}
+
+	// Each piece in turn at a place where, seen through, nothing overlaps and the shadow stays uncovered
+	static bool Search(int k, List<(int face, SelectableComponent piece)> pieces, int[] targets, bool[] taken, List<int>[] twin, HashSet<int> shadow, int n)
+	{
+		if(k == pieces.Count)
+		{
+			return true;
+		}
+		SelectableComponent p = pieces[k].piece;
+		for(int target = 0; target < n * n; target++)
+		{
+			List<int> cells = new List<int>();
+			for(int i = 0; i < p.numberOfRows; i++)
+			{
+				for(int j = 0; j < p.numberOfColumns; j++)
+				{
+					if(p.collisionCheckData[i, j] == 1)
+					{
+						int r = target / n + i, c = target % n + j;
+						cells.Add(r < n && c < n ? twin[pieces[k].face][r * n + c] : -1);
+					}
+				}
+			}
+			if(cells.Any(c => c < 0 || taken[c] || shadow.Contains(c)))
+			{
+				continue;
+			}
+			cells.ForEach(c => taken[c] = true);
+			targets[k] = target;
+			if(Search(k + 1, pieces, targets, taken, twin, shadow, n))
+			{
+				return true;
+			}
+			cells.ForEach(c => taken[c] = false);
+		}
+		return false;
+	}
+
+	static bool Fits(GridController grid, SelectableComponent p, int row, int column)
+	{
+		for(int i = 0; i < p.numberOfRows; i++)
+		{
+			for(int j = 0; j < p.numberOfColumns; j++)
+			{
+				int r = row + i, c = column + j;
+				bool own = r - p.locationRow >= 0 && r - p.locationRow < p.numberOfRows && c - p.locationColumn >= 0 && c - p.locationColumn < p.numberOfColumns && p.collisionCheckData[r - p.locationRow, c - p.locationColumn] == 1;
+				if(p.collisionCheckData[i, j] == 1 && (r >= grid.numberOfCells || c >= grid.numberOfCells || (grid.cellArray[r, c].isOccupied == 1 && !own)))
+				{
+					return false;
+				}
+			}
+		}
+		return true;
+	}
+
+	// A place out of the way where the piece fits
+	static int Free(GridController grid, SelectableComponent p)
+	{
+		int n = grid.numberOfCells;
+		return Enumerable.Range(0, n * n).First(t => t != p.locationRow * n + p.locationColumn && Fits(grid, p, t / n, t % n));
+	}
+}

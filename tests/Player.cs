@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 // Plays a level scene through the example as a player would: turns the cube and drags pieces with typed touches
 public static class Player
@@ -78,26 +80,75 @@ public static class Player
 			pieces.AddRange(Pieces(faces[f]).Select(p => (f, p)));
 		}
 		int[] targets = new int[pieces.Count];
-		Search(0, pieces, targets, new bool[n * n], twin, shadow, n);
+		List<int>[] own = Enumerable.Range(0, 2).Select(f => Enumerable.Range(0, pieces.Count).Where(i => pieces[i].face == f).ToList()).ToArray();
+		List<(int piece, int place)>[] plans = new List<(int, int)>[2];
+		// A solution whose places both faces can reach
+		Search(0, pieces, targets, new bool[n * n], twin, shadow, n, () => (plans = own.Select(o => Steps(o.Select(i => pieces[i].piece).ToList(), o.Select(i => targets[i]).ToArray(), n)).ToArray()).All(p => p != null));
 
 		for(int f = 0; f < 2; f++)
 		{
 			TurnTo(faces[f]);
-			for(int k = 0, moves = 0; k < pieces.Count && moves < 20; k++)
+			foreach((int piece, int place) step in plans[f])
 			{
-				SelectableComponent p = pieces[k].piece;
-				int target = targets[k];
-				if(pieces[k].face != f || p.locationRow * n + p.locationColumn == target)
-				{
-					continue;
-				}
-				moves++;
-				bool free = Fits(faces[f], p, target / n, target % n);
-				Move(p, free ? target / n : Free(faces[f], p) / n, free ? target % n : Free(faces[f], p) % n);
-				k = -1;
+				Move(pieces[own[f][step.piece]].piece, step.place / n, step.place % n);
 			}
 		}
 	}
+
+	// The fewest drops that bring a face's pieces to their places, each drop into free room
+	static List<(int piece, int place)> Steps(List<SelectableComponent> pieces, int[] goal, int n)
+	{
+		int[] start = pieces.Select(p => Location(p, n)).ToArray();
+		Dictionary<string, (int[] from, int piece, int place)> seen = new Dictionary<string, (int[], int, int)> { { string.Join(",", start), (null, 0, 0) } };
+		Queue<int[]> queue = new Queue<int[]>(new[] { start });
+		while(queue.Count > 0 && !queue.Peek().SequenceEqual(goal))
+		{
+			int[] state = queue.Dequeue();
+			for(int i = 0; i < pieces.Count; i++)
+			{
+				HashSet<int> others = new HashSet<int>(Enumerable.Range(0, pieces.Count).Where(k => k != i).SelectMany(k => Cells(pieces[k], state[k], n)));
+				for(int place = 0; place < n * n; place++)
+				{
+					int[] next = (int[])state.Clone();
+					next[i] = place;
+					if(Cells(pieces[i], place, n).All(c => c >= 0 && !others.Contains(c)) && seen.TryAdd(string.Join(",", next), (state, i, place)))
+					{
+						queue.Enqueue(next);
+					}
+				}
+			}
+		}
+		if(queue.Count == 0)
+		{
+			return null;
+		}
+		List<(int, int)> steps = new List<(int, int)>();
+		for(int[] state = queue.Peek(); seen[string.Join(",", state)].from != null; state = seen[string.Join(",", state)].from)
+		{
+			steps.Insert(0, (seen[string.Join(",", state)].piece, seen[string.Join(",", state)].place));
+		}
+		return steps;
+	}
+
+	static int Location(SelectableComponent p, int n) => p.locationRow * n + p.locationColumn;
+
+	// Cells a piece covers with its corner at a place; -1 past the edge
+	static HashSet<int> Cells(SelectableComponent p, int place, int n)
+	{
+		HashSet<int> cells = new HashSet<int>();
+		for(int i = 0; i < p.numberOfRows; i++)
+		{
+			for(int j = 0; j < p.numberOfColumns; j++)
+			{
+				if(p.collisionCheckData[i, j] == 1)
+				{
+					cells.Add(place / n + i < n && place % n + j < n ? (place / n + i) * n + place % n + j : -1);
+				}
+			}
+		}
+		return cells;
+	}
+
 
 	static int Index(GridController grid, Vector3 position, int axis)
 	{
@@ -114,63 +165,28 @@ public static class Player
 	}
 
 	// Each piece in turn at a place where, seen through, nothing overlaps and the shadow stays uncovered
-	static bool Search(int k, List<(int face, SelectableComponent piece)> pieces, int[] targets, bool[] taken, List<int>[] twin, HashSet<int> shadow, int n)
+	static bool Search(int k, List<(int face, SelectableComponent piece)> pieces, int[] targets, bool[] taken, List<int>[] twin, HashSet<int> shadow, int n, Func<bool> done)
 	{
 		if(k == pieces.Count)
 		{
-			return true;
+			return done();
 		}
 		SelectableComponent p = pieces[k].piece;
 		for(int target = 0; target < n * n; target++)
 		{
-			List<int> cells = new List<int>();
-			for(int i = 0; i < p.numberOfRows; i++)
-			{
-				for(int j = 0; j < p.numberOfColumns; j++)
-				{
-					if(p.collisionCheckData[i, j] == 1)
-					{
-						int r = target / n + i, c = target % n + j;
-						cells.Add(r < n && c < n ? twin[pieces[k].face][r * n + c] : -1);
-					}
-				}
-			}
+			List<int> cells = Cells(p, target, n).Select(c => c < 0 ? -1 : twin[pieces[k].face][c]).ToList();
 			if(cells.Any(c => c < 0 || taken[c] || shadow.Contains(c)))
 			{
 				continue;
 			}
 			cells.ForEach(c => taken[c] = true);
 			targets[k] = target;
-			if(Search(k + 1, pieces, targets, taken, twin, shadow, n))
+			if(Search(k + 1, pieces, targets, taken, twin, shadow, n, done))
 			{
 				return true;
 			}
 			cells.ForEach(c => taken[c] = false);
 		}
 		return false;
-	}
-
-	static bool Fits(GridController grid, SelectableComponent p, int row, int column)
-	{
-		for(int i = 0; i < p.numberOfRows; i++)
-		{
-			for(int j = 0; j < p.numberOfColumns; j++)
-			{
-				int r = row + i, c = column + j;
-				bool own = r - p.locationRow >= 0 && r - p.locationRow < p.numberOfRows && c - p.locationColumn >= 0 && c - p.locationColumn < p.numberOfColumns && p.collisionCheckData[r - p.locationRow, c - p.locationColumn] == 1;
-				if(p.collisionCheckData[i, j] == 1 && (r >= grid.numberOfCells || c >= grid.numberOfCells || (grid.cellArray[r, c].isOccupied == 1 && !own)))
-				{
-					return false;
-				}
-			}
-		}
-		return true;
-	}
-
-	// A place out of the way where the piece fits
-	static int Free(GridController grid, SelectableComponent p)
-	{
-		int n = grid.numberOfCells;
-		return Enumerable.Range(0, n * n).First(t => t != p.locationRow * n + p.locationColumn && Fits(grid, p, t / n, t % n));
 	}
 }

@@ -46,6 +46,12 @@ public class LevelTests : IDisposable
 		GridController front = Grids()[0];
 		SelectableComponent middle = Pieces(front).Single(p => p.locationRow == 1);
 
+		// Paused, nothing can be picked
+		Run("click GameMenuSystem.TogglePauseMenu", "wait 0.5");
+		Move(middle, 2, 0);
+		Run("click GameMenuSystem.TogglePauseMenu", "wait 0.5");
+		Assert.DoesNotContain("Sound: Plop", log);
+
 		// Onto a taken cell, past the edge: back where it was, nothing changed
 		Move(middle, 0, 0);
 		Move(middle, 1, 1);

@@ -15,7 +15,6 @@ public static partial class Scenes
 	// (language and reset, store, share and scores, credits) at the top, the endless settings rising from below
 	static void BuildMenu()
 	{
-		Drags.Clear();
 		Transform cameraPivot = Obj("CameraPivot").transform;
 		MainCamera(null, new Vector3(0, 0, -20), Vector3.zero);
 		Transform cubePivot = Obj("CubePivot", cameraPivot).transform;

@@ -14,6 +14,7 @@ public static partial class Scenes
 	public static void Build(int index)
 	{
 		Buttons.Clear();
+		Drags.Clear();
 		switch(index)
 		{
 			case 0: BuildIntro(); break;

@@ -48,7 +48,8 @@ namespace UnityEngine
 			loading++;
 			try
 			{
-				foreach (var g in all.Where(g => !g.isAsset))
+				// the scene's objects and its prefabs: each scene's builder makes its own
+				foreach (var g in all)
 				{
 					g.destroyed = true;
 					foreach (var c in g.components) c.destroyed = true;

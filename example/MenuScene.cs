@@ -52,17 +52,28 @@ public static partial class Scenes
 		menu.playScrollView = playView;
 		menu.playCenter = UI("PlayCenter", playView.transform, 540, 150, 10, 10);
 		menu.playArrows = Arrows(playView);
+		foreach(Image arrow in menu.playArrows)
+		{
+			// The arrows nudge outwards and back
+			TweenAnimation nudge = arrow.gameObject.AddComponent<TweenAnimation>();
+			nudge.animationType = AnimationType.Move;
+			nudge.curve = Curve();
+			nudge.startValues = arrow.transform.position;
+			nudge.endValues = arrow.transform.position + new Vector3(arrow.transform.position.x < 540 ? -15 : 15, 0, 0);
+			nudge.tweenTime = 0.6f;
+			nudge.swapEndWithStart = true;
+		}
 		menu.playBarElements = BarElements(playView, 2, -1, barImages);
 		menu.playBars = new RectTransform[2];
 		string[] modes = { "CLASSIC", "ENDLESS" };
 		for(int i = 0; i < 2; i++)
 		{
-			menu.playBars[i] = Label(modes[i], menu.playBarElements[i + 1], 540 - BarWidth * i, 190, modes[i], 400).rectTransform;
+			menu.playBars[i] = Label(modes[i], menu.playBarElements[i + 1], 540, 190, modes[i], 400).rectTransform;
 		}
 		Press("Play", menu.playBars[0], 340, 110, "FadeSystem.LoadWithFade 4");
 		Press("ClassicScores", menu.playBars[0], 740, 110, "HighScoreSystem.ShowLeaderBoardClassic");
-		Press("EndlessScores", menu.playBars[1], -340, 110, "HighScoreSystem.ShowLeaderBoardEndless");
-		highScore.Text = Label("EndlessScoreText", menu.playBars[1], -740, 110, "", 300);
+		Press("EndlessScores", menu.playBars[1], 740, 110, "HighScoreSystem.ShowLeaderBoardEndless");
+		highScore.Text = Label("EndlessScoreText", menu.playBars[1], 340, 110, "", 300);
 
 		// Settings bar: language and reset | store, share and scores | credits
 		ScrollRect settingsView = View("SettingsView", canvas, 1770, systems, menu.SetDragging);
@@ -74,25 +85,25 @@ public static partial class Scenes
 		string[] settings = { "LanguageBar", "StoreBar", "CreditsBar" };
 		for(int i = 0; i < 3; i++)
 		{
-			menu.settingsBars[i] = UI(settings[i], menu.settingsBarElements[i + 1], 540 + BarWidth * i, 1770, BarWidth, BarHeight);
+			menu.settingsBars[i] = UI(settings[i], menu.settingsBarElements[i + 1], 540, 1770, BarWidth, BarHeight);
 		}
 		menu.languageImage = Press("Language", menu.settingsBars[0], 340, 1770, "MenuSystem.ChangeLanguage").GetComponent<Image>();
 		menu.languageFlags = LocalizationManager.GetAllLanguages(true).ConvertAll(language => Art("Flag" + language)).ToArray();
 		Buttons["MenuSystem.RestartCountdown false"] = Press("Reset", menu.settingsBars[0], 740, 1770, "MenuSystem.RestartCountdown true");
-		Press("Store", menu.settingsBars[1], 1370, 1770, "MenuSystem.GoToStorePage");
-		Press("Share", menu.settingsBars[1], 1620, 1770, "MenuSystem.ShareOnSocial");
-		menu.scoresButton = Press("Scores", menu.settingsBars[1], 1870, 1770, "HighScoreSystem.ShowAllLeaderBoards");
+		Press("Store", menu.settingsBars[1], 290, 1770, "MenuSystem.GoToStorePage");
+		Press("Share", menu.settingsBars[1], 540, 1770, "MenuSystem.ShareOnSocial");
+		menu.scoresButton = Press("Scores", menu.settingsBars[1], 790, 1770, "HighScoreSystem.ShowAllLeaderBoards");
 
 		// Credits: the team, their name and job below, the social button
 		credits.members = new RectTransform[4];
 		credits.names = new string[] { "Member 1", "Member 2", "Member 3", "Member 4" };
 		for(int i = 0; i < 4; i++)
 		{
-			credits.members[i] = (RectTransform)Press("CreditMember" + i, menu.settingsBars[2], 2260 + 180 * i, 1810, "CreditsMenuSystem.SelectTeamMember " + i).transform;
+			credits.members[i] = (RectTransform)Press("CreditMember" + i, menu.settingsBars[2], 100 + 180 * i, 1810, "CreditsMenuSystem.SelectTeamMember " + i).transform;
 		}
-		credits.textHolder = Label("CreditsText", menu.settingsBars[2], 2620, 1710, "", 700);
+		credits.textHolder = Label("CreditsText", menu.settingsBars[2], 460, 1710, "", 700);
 		credits.textHolder.color = new Color(1, 1, 1, 0);
-		credits.socialMediaButton = (RectTransform)Press("Social", menu.settingsBars[2], 3110, 1770).transform;
+		credits.socialMediaButton = (RectTransform)Press("Social", menu.settingsBars[2], 950, 1770).transform;
 		credits.travelTime = 0.3f;
 		credits.fadeTime = 0.2f;
 
@@ -162,8 +173,8 @@ public static partial class Scenes
 		return new Image[] { Picture(view.name + "ArrowLeft", view.transform, 40, y, 40, 80), Picture(view.name + "ArrowRight", view.transform, 1040, y, 40, 80) };
 	}
 
-	// The content (elements[0]) at its first bar and the bars in a row, pinned where MenuSystem places them:
-	// by their left edge going right (direction 1), by their right edge going left (-1)
+	// The content (elements[0]) at its first bar and every bar authored in the view, pinned where MenuSystem lays them
+	// out in a row: by their left edge going right (direction 1), by their right edge going left (-1)
 	static RectTransform[] BarElements(ScrollRect view, int count, int direction, List<Image> images)
 	{
 		float y = view.transform.position.y;
@@ -171,7 +182,7 @@ public static partial class Scenes
 		view.content = elements[0] = UI(view.name + "Content", view.transform, 540 - direction * BarWidth / 2, y, BarWidth * count, BarHeight);
 		for(int i = 1; i <= count; i++)
 		{
-			Image bar = Picture(view.name + "Bar" + (i - 1), elements[0], elements[0].position.x + direction * BarWidth * (i - 1), y, BarWidth, BarHeight);
+			Image bar = Picture(view.name + "Bar" + (i - 1), elements[0], elements[0].position.x, y, BarWidth, BarHeight);
 			bar.rectTransform.pivot = new Vector2((1 - direction) / 2f, 0.5f);
 			images.Add(bar);
 			elements[i] = bar.rectTransform;

@@ -126,6 +126,16 @@ public static class Program
 			{
 				line += " \"" + text.text + "\"";
 			}
+			Image image = o.GetComponent<Image>();
+			if(image != null)
+			{
+				line += (image.sprite != null ? " sprite " + image.sprite.name : "") + " " + image.color;
+			}
+			CanvasGroup group = o.GetComponent<CanvasGroup>();
+			if(group != null)
+			{
+				line += string.Format(CultureInfo.InvariantCulture, " alpha {0:0.##}", group.alpha);
+			}
 			Host.Log(line);
 		}
 	}

@@ -84,14 +84,14 @@ public static partial class Scenes
 		}
 		selection.finalLevel = buttons[50];
 
-		// Opening levels 9 or 10, then 30 or 31, announces the endless mode
+		// Opening levels 9 or 10, then 30 or 31, announces the endless mode, beside the level on its side with room
 		selection.endlessUnlockLevels = new UILevelSelectComponent[] { buttons[8], buttons[9], buttons[29], buttons[30] };
 		selection.endlessUnlockComponents = new UIEndlessUnlockComponent[2];
 		for(int e = 0; e < 2; e++)
 		{
 			Vector3 near = buttons[e == 0 ? 8 : 29].transform.position;
 			UIEndlessUnlockComponent unlock = selection.endlessUnlockComponents[e] = Obj("EndlessUnlock" + e, selection.levelSelectionView).AddComponent<UIEndlessUnlockComponent>();
-			unlock.endlessNode = Label("EndlessNode", unlock.transform, near.x + 300, near.y, "ENDLESS", 300, 100).gameObject;
+			unlock.endlessNode = Label("EndlessNode", unlock.transform, near.x + (near.x > 540 ? -300 : 300), near.y, "ENDLESS", 300, 100).gameObject;
 			unlock.endlessNode.SetActive(false);
 		}
 

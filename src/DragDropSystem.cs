@@ -234,7 +234,7 @@ public class DragDropSystem : MonoBehaviour
 	#region Called At Drop Of Drag
 	public void OnPieceDrop()
 	{
-		if(isLock && !isPaused)
+		if(isLock && isDraging && !isPaused)
 		{
 			isDraging = false;
 			DetectCurrentPosition();

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -51,10 +52,12 @@ public class LevelSystem : MonoBehaviour
 		LoadLevel(JSON.Parse(levelJson));
 	}
 
-	// Inner cubes, once the 3D grid is set
-	private void Start()
+	// Inner cubes, once the 3D grid is set; a frame later, a level restored solved shows its win
+	private IEnumerator Start()
 	{
 		SendMessage("LoadObject");
+		yield return null;
+		OnWinConditionCheck();
 	}
 
 	private void LoadLevel(JSONNode level)
@@ -144,6 +147,10 @@ public class LevelSystem : MonoBehaviour
 			{
 				SendMessage("SetPoints", points);
 				SendMessage("SendEndlessScore", points);
+			}
+			// A level completed before is only played again
+			if(isGenerated || sceneData["ActiveLevelIsCompletedBefore"].AsBool)
+			{
 				SendMessage("SetRestartText");
 			}
 		}
@@ -212,17 +219,20 @@ public class LevelSystem : MonoBehaviour
 		SendMessage("LoadWithFade", SceneManager.GetActiveScene().buildIndex);
 	}
 
-	// Tells the level selection which face pairs are finished
+	// Tells the level selection which face pairs are finished; a level completed before has nothing new to tell
 	private void CheckWinConditionsToDestroyPuzzleScene()
 	{
-		bool isCompletedBefore = sceneData["ActiveLevelIsCompletedBefore"].AsBool;
+		if(sceneData["ActiveLevelIsCompletedBefore"].AsBool)
+		{
+			return;
+		}
 		JSONNode root = JSON.Parse("{ }");
 		root["FinishedLevelId"] = sceneData["ActiveLevelId"].Value;
 		root["FinishedLevelFace"] = sceneData["ActiveLevelFace"].Value;
 
 		for(int i = 0; i < finishedFaces.Length; i++)
 		{
-			root["FinishedLevelFace" + i] = string.Empty + (isCompletedBefore || IsFaceFinished(i));
+			root["FinishedLevelFace" + i] = string.Empty + IsFaceFinished(i);
 		}
 		PlayerPrefs.SetString("SceneDataFromLevel", root.ToJSON(0));
 	}

@@ -28,9 +28,9 @@ public class LevelTests : IDisposable
 	}
 
 	// Enters a level as the level selection names it
-	void Enter(int scene, string id, string file)
+	void Enter(int scene, string id, string file, bool completedBefore = false)
 	{
-		PlayerPrefs.SetString("SceneDataFromLevelSelection", "{\"ActiveLevelId\":\"" + id + "\",\"ActiveLevelFile\":\"" + file + "\",\"ActiveLevelIsCompletedBefore\":\"False\"}");
+		PlayerPrefs.SetString("SceneDataFromLevelSelection", "{\"ActiveLevelId\":\"" + id + "\",\"ActiveLevelFile\":\"" + file + "\",\"ActiveLevelIsCompletedBefore\":\"" + completedBefore + "\"}");
 		Host.LoadScene(scene);
 		Run("wait 1");
 	}
@@ -43,6 +43,7 @@ public class LevelTests : IDisposable
 	public void TutorialIsPlayedToAWinSavedAndLeft()
 	{
 		Enter(3, "1", "level_0_01.json");
+		string start = Layout();
 		GridController front = Grids()[0];
 		SelectableComponent middle = Pieces(front).Single(p => p.locationRow == 1);
 
@@ -79,9 +80,24 @@ public class LevelTests : IDisposable
 		JSONNode selection = JSON.Parse(File.ReadAllText(Path.Combine(dir, "version_1.0_level_selection.json")));
 		Assert.Equal("True True True", string.Join(" ", Enumerable.Range(0, 3).Select(i => selection["1"][i].Value)));
 
-		// Back in the level, the pieces stand where they were saved
-		Enter(3, "1", "level_0_01.json");
+		// Back in the level, now completed, the pieces stand where they were saved, won, and RESTART brings back its unsolved layout
+		Enter(3, "1", "level_0_01.json", true);
 		Assert.Equal(won, Layout());
+		Run("wait 2");
+		Assert.Equal("RESTART", Object.FindObjectOfType<AfterWinSystem>().continueText.text);
+		Run("click AfterWinSystem.ContinueOrRestart", "wait 1");
+		Assert.Equal(start, Layout());
+		Assert.False(File.Exists(Path.Combine(dir, "version_1.0_level_1_save.json")));
+	}
+
+	[Fact]
+	public void TapWhileADroppedPieceSettlesLeavesItWhereItIsSaved()
+	{
+		Enter(3, "1", "level_0_01.json");
+		Run("down 540 1200", "move 540 960", "move 540 720", "up", "down 540 960", "up", "wait 1");
+		Assert.DoesNotContain("Sound: FailPlop", log);
+		Assert.All(Pieces(Grids()[0]), p => Assert.True(p.transform.position == Grids()[0].cellArray[p.locationRow, p.locationColumn].cellPosition));
+		Assert.Equal(6, Occupied(Grids()[0]));
 	}
 
 	[Fact]

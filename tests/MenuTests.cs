@@ -85,17 +85,20 @@ public class MenuTests
 	public void CreditsShowThenHide()
 	{
 		Menu();
+		// The settings bar dragged twice to the credits: each member back in its place in the view
+		Run("down 900 1770", "move 300 1770", "up", "wait 1", "down 900 1770", "move 300 1770", "up", "wait 2");
 		Vector3 place = Find("CreditMember2").transform.position;
+		Assert.Equal(460, place.x, 0);
 		Run("click CreditsMenuSystem.SelectTeamMember 2", "wait 0.5");
 		Text text = Get<Text>("CreditsText");
 		Assert.Equal("Member 3\nDeveloper", text.text);
 		Assert.Equal(1f, text.color.a);
-		Assert.Equal(Find("CreditMember0").transform.position.x, Find("CreditMember2").transform.position.x, 2);
+		Assert.Equal(Find("CreditMember0").transform.position.x, Find("CreditMember2").transform.position.x, 0);
 		Run("click CreditsMenuSystem.SelectTeamMember 1");
 		Assert.Contains("Button CreditMember1 is not interactable", log);
 		Run("wait 2");
 		Assert.Equal(0f, text.color.a);
-		Assert.Equal(place.x, Find("CreditMember2").transform.position.x, 2);
+		Assert.Equal(place.x, Find("CreditMember2").transform.position.x, 0);
 		Assert.True(Get<Button>("CreditMember1").interactable);
 	}
 

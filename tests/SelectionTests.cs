@@ -88,6 +88,17 @@ public class SelectionTests : IDisposable
 	}
 
 	[Fact]
+	public void CompletedLevelPlayedAgainCountsNothingMore()
+	{
+		Progress(3);
+		Load(4);
+		Run("click UILevelSelectionSystem.LoadLevel 2", "wait 2", "click FadeSystem.LoadMenu", "wait 3");
+		Assert.Equal(4, Scene);
+		Assert.DoesNotContain(log, l => l.StartsWith("GameServices: submit") || l.StartsWith("Analytics: LevelCompleted"));
+		Assert.Equal(new[] { true, true, true }, Faces(2));
+	}
+
+	[Fact]
 	public void PartlySolvedLevelKeepsOnlyItsSolvedFaces()
 	{
 		Load(4);

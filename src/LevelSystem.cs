@@ -21,6 +21,7 @@ public class LevelSystem : MonoBehaviour
 	private Vector3[] inners;
 	private JSONNode sceneData;
 	private bool isGenerated;
+	private bool isCompletedBefore;
 	private string savePath;
 	private int points;
 	private bool[] finishedFaces = new bool[3];
@@ -36,6 +37,7 @@ public class LevelSystem : MonoBehaviour
 		string levelPath = Application.persistentDataPath + "/version_" + IntroSystem.VERSION + "_level_generated";
 		sceneData = JSON.Parse(PlayerPrefs.GetString("SceneDataFromLevelSelection", "{ }"));
 		isGenerated = SceneManager.GetActiveScene().buildIndex == 5;
+		isCompletedBefore = sceneData["ActiveLevelIsCompletedBefore"].AsBool;
 
 		string levelJson;
 		if(isGenerated)
@@ -149,7 +151,7 @@ public class LevelSystem : MonoBehaviour
 				SendMessage("SendEndlessScore", points);
 			}
 			// A level completed before is only played again
-			if(isGenerated || sceneData["ActiveLevelIsCompletedBefore"].AsBool)
+			if(isGenerated || isCompletedBefore)
 			{
 				SendMessage("SetRestartText");
 			}
@@ -222,7 +224,7 @@ public class LevelSystem : MonoBehaviour
 	// Tells the level selection which face pairs are finished; a level completed before has nothing new to tell
 	private void CheckWinConditionsToDestroyPuzzleScene()
 	{
-		if(sceneData["ActiveLevelIsCompletedBefore"].AsBool)
+		if(isCompletedBefore)
 		{
 			return;
 		}

@@ -80,7 +80,7 @@ public class DragDropSystem : MonoBehaviour
 					}
 				}
 			}
-			else if(Input.GetTouch(0).phase == TouchPhase.Ended)
+			else if(Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
 			{
 				if(currentPiece != null)
 				{

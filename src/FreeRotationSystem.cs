@@ -74,7 +74,7 @@ public class FreeRotationSystem : MonoBehaviour
 
 	private void TouchFreeRotation()
 	{
-		if(!isLock && !isPaused && !isMouseLock)
+		if((!isLock && !isPaused && !isMouseLock) || pressed)
 		{
 			if(Input.touchCount > 0)
 			{
@@ -93,7 +93,7 @@ public class FreeRotationSystem : MonoBehaviour
 				}
 				else if(pressed)
 				{
-					if(Input.GetTouch(0).phase == TouchPhase.Ended)
+					if(Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
 					{
 						pressed = false;
 						OnUp();
@@ -131,7 +131,7 @@ public class FreeRotationSystem : MonoBehaviour
 
 	private void MouseFreeRotation()
 	{
-		if(!isLock && !isPaused && !isMouseLock)
+		if((!isLock && !isPaused && !isMouseLock) || pressed)
 		{
 			if(!pressed && Input.GetMouseButtonDown(0))
 			{

@@ -85,7 +85,7 @@ public class MenuFreeRotationSystem : MonoBehaviour
 	void TouchFreeRotation()
 	{
 		// Works for mobile
-		if(!isLock && !isMouseLock && Input.touchCount > 0)
+		if(((!isLock && !isMouseLock) || pressed) && Input.touchCount > 0)
 		{
 			if(!pressed && Input.GetTouch(0).phase == TouchPhase.Began)
 			{
@@ -96,7 +96,7 @@ public class MenuFreeRotationSystem : MonoBehaviour
 				accelerateStartTime = Time.time;
 				totalRotation = Vector3.zero;
 			}
-			else if(pressed && Input.GetTouch(0).phase == TouchPhase.Ended)
+			else if(pressed && (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled))
 			{
 				// Button Rleased
 				pressed = false;
@@ -120,7 +120,7 @@ public class MenuFreeRotationSystem : MonoBehaviour
 	void MouseFreeRotation()
 	{
 		// Works for desktops with mouse
-		if(!isLock && !isMouseLock) 
+		if((!isLock && !isMouseLock) || pressed) 
 		{
 			if(!pressed && Input.GetMouseButtonDown(0))
 			{

@@ -47,11 +47,12 @@ public class LevelTests : IDisposable
 		GridController front = Grids()[0];
 		SelectableComponent middle = Pieces(front).Single(p => p.locationRow == 1);
 
-		// Paused, nothing can be picked
-		Run("click GameMenuSystem.TogglePauseMenu", "wait 0.5");
+		// Paused, nothing can be picked; a finger on the cube lifted in the pause lets go of it
+		Run("down 100 200", "wait 0.2", "click GameMenuSystem.TogglePauseMenu", "up", "wait 0.5");
 		Move(middle, 2, 0);
 		Run("click GameMenuSystem.TogglePauseMenu", "wait 0.5");
 		Assert.DoesNotContain("Sound: Plop", log);
+		Assert.DoesNotContain(log, l => l.StartsWith("Error"));
 
 		// Onto a taken cell, past the edge: back where it was, nothing changed
 		Move(middle, 0, 0);

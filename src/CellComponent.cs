@@ -23,6 +23,7 @@ public class CellComponent
 		yOffset = _yOffset;
 		zOffset = _zOffset;
 		cellPosition = new Vector3(xOffset, yOffset, zOffset);
+		cubemapFace = _gridFace;
 		row = _row;
 		column = _column;
 	}

@@ -32,6 +32,7 @@ public class GameMenuSystem : MonoBehaviour
 			StartCoroutine(PauseMenuFadeSequence(1.0f, fadeTime));
 			pauseImage.color = Color.white;
 			pauseMenuCanvasGroup.interactable = true;
+			isPauseMenuOn = true;
 			this.SendMessage("OnPauseMode", true);
 		}
 		else 
@@ -39,6 +40,7 @@ public class GameMenuSystem : MonoBehaviour
 			StopAllCoroutines();
 			StartCoroutine(PauseMenuFadeSequence(0.0f, fadeTime));
 			pauseImage.color = pauseButtonColor;
+			isPauseMenuOn = false;
 			this.SendMessage("OnPauseMode", false);
 		}
 	}

@@ -33,7 +33,7 @@ public class HighScoreSystem : MonoBehaviour
 
 		if(!File.Exists(versionPath))
 		{
-			File.Create(versionPath);
+			File.Create(versionPath).Close();
 
 			int score = PlayerPrefs.GetInt("EndlessModeLocalScore");
 			PlayerPrefs.SetInt("EndlessModeLocalScore", score + point);

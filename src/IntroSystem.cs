@@ -33,7 +33,7 @@ public class IntroSystem : MonoBehaviour
 		if(!File.Exists(versionPath))
 		{
 			PlayerPrefs.DeleteAll();
-			File.Create(versionPath);
+			File.Create(versionPath).Close();
 		}
 
 		// Starts With Intro

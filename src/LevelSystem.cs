@@ -202,7 +202,7 @@ public class LevelSystem : MonoBehaviour
 
 	private void SaveLevel()
 	{
-		JSONNode root = JSON.Parse("{ }");
+		JSONNode root = JSON.Parse("[ ]");
 		for(int f = 0; f < facePieces.Length; f++)
 		{
 			for(int i = 0; i < facePieces[f].Count; i++)

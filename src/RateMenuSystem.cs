@@ -387,7 +387,8 @@ public class RateMenuSystem : MonoBehaviour
 			t += Time.deltaTime /  20;
 		}
 
-		DisableEndingPanel();
+		if (isEndingCorotuneStarted)
+			DisableEndingPanel();
 	}
 
 	float DeltaTime(float startTime, float tweenTime)

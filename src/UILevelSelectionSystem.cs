@@ -348,6 +348,7 @@ public class UILevelSelectionSystem: MonoBehaviour
             yield return null;
         }
         cubeOutline.color = targetColor;
+        numberBorder.color = targetColor;
     }
 
     IEnumerator ColorShiftSequence(Image cubeOutline, Image numberBorder, Image innerBorder)
@@ -364,6 +365,8 @@ public class UILevelSelectionSystem: MonoBehaviour
             yield return null;
         }
         cubeOutline.color = targetColor;
+        numberBorder.color = targetColor;
+        innerBorder.color = targetColor;
     }
 
     IEnumerator NotFullFaceColorSequence(UILevelSelectComponent levelComponent)

@@ -86,6 +86,17 @@ public class GeneratorTests
 	}
 
 	[Fact]
+	public void ReflectionMirrorsWithinItsBounds()
+	{
+		var piece = new Piece();
+		piece.AddCoordinate(new Coordinate(1, 1));
+		piece.AddCoordinate(new Coordinate(1, 2));
+		piece.ReflectX(1, 4);
+		piece.ReflectY(1, 4);
+		Assert.Equal("3,2 3,3", Cells(piece.Coordinates.Values));
+	}
+
+	[Fact]
 	public void JsonHoldsEachFaceInItsOwnNumbering()
 	{
 		var level = Make(5, true);

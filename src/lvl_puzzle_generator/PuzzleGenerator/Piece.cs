@@ -101,7 +101,7 @@ namespace lvl_puzzle_generator.PuzzleGenerator
     {
       var reflected = new Dictionary<string, Coordinate>();
       foreach(var c in Coordinates) {
-        c.Value.c = max - min - 1 - c.Value.c;
+        c.Value.c = max + min - 1 - c.Value.c;
         reflected.Add(c.Value.ToString(), c.Value);
       }
       Coordinates = reflected;
@@ -111,7 +111,7 @@ namespace lvl_puzzle_generator.PuzzleGenerator
     {
       var reflected = new Dictionary<string, Coordinate>();
       foreach(var c in Coordinates) {
-        c.Value.r = max - min - 1 - c.Value.r;
+        c.Value.r = max + min - 1 - c.Value.r;
         reflected.Add(c.Value.ToString(), c.Value);
       }
       Coordinates = reflected;

@@ -123,6 +123,7 @@ namespace lvl_puzzle_generator.PuzzleGenerator
         Fill();
         Seperate();
         Mix();
+        return;
       }
       Point = Point*(int)Math.Pow(2, N-2);
     }

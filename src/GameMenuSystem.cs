@@ -17,6 +17,9 @@ public class GameMenuSystem : MonoBehaviour
 	private bool isPauseMenuOn;
 	private bool isShareMenuOn;
 
+	private Coroutine pauseFadeCoroutine;
+	private Coroutine shareTravelCoroutine;
+
 	private Color pauseButtonColor;
 
 	void Start()
@@ -28,8 +31,8 @@ public class GameMenuSystem : MonoBehaviour
 	{
 		if (!isPauseMenuOn)
 		{
-			StopAllCoroutines();
-			StartCoroutine(PauseMenuFadeSequence(1.0f, fadeTime));
+			if (pauseFadeCoroutine != null) StopCoroutine(pauseFadeCoroutine);
+			pauseFadeCoroutine = StartCoroutine(PauseMenuFadeSequence(1.0f, fadeTime));
 			pauseImage.color = Color.white;
 			pauseMenuCanvasGroup.interactable = true;
 			isPauseMenuOn = true;
@@ -37,8 +40,8 @@ public class GameMenuSystem : MonoBehaviour
 		}
 		else 
 		{
-			StopAllCoroutines();
-			StartCoroutine(PauseMenuFadeSequence(0.0f, fadeTime));
+			if (pauseFadeCoroutine != null) StopCoroutine(pauseFadeCoroutine);
+			pauseFadeCoroutine = StartCoroutine(PauseMenuFadeSequence(0.0f, fadeTime));
 			pauseImage.color = pauseButtonColor;
 			isPauseMenuOn = false;
 			this.SendMessage("OnPauseMode", false);
@@ -49,14 +52,14 @@ public class GameMenuSystem : MonoBehaviour
 	{
 		if (!isShareMenuOn)
 		{
-			StopAllCoroutines();
-			StartCoroutine(TravelSequence(shareHolder, references[1].position));
+			if (shareTravelCoroutine != null) StopCoroutine(shareTravelCoroutine);
+			shareTravelCoroutine = StartCoroutine(TravelSequence(shareHolder, references[1].position));
 			isShareMenuOn = true;
 		}
 		else
 		{
-			StopAllCoroutines();
-			StartCoroutine(TravelSequence(shareHolder, references[0].position));
+			if (shareTravelCoroutine != null) StopCoroutine(shareTravelCoroutine);
+			shareTravelCoroutine = StartCoroutine(TravelSequence(shareHolder, references[0].position));
 			isShareMenuOn = false;
 		}
 	}

@@ -47,10 +47,13 @@ public class LevelTests : IDisposable
 		GridController front = Grids()[0];
 		SelectableComponent middle = Pieces(front).Single(p => p.locationRow == 1);
 
-		// Paused, nothing can be picked; a finger on the cube lifted in the pause lets go of it
-		Run("down 100 200", "wait 0.2", "click GameMenuSystem.TogglePauseMenu", "up", "wait 0.5");
+		// Paused, nothing can be picked; a finger on the cube lifted in the pause lets go of it; share opened and closed mid-fade
+		Run("down 100 200", "wait 0.2", "click GameMenuSystem.TogglePauseMenu", "up", "click GameMenuSystem.ToggleShareMenu", "wait 0.5");
+		CanvasGroup pauseMenu = Object.FindObjectOfType<GameMenuSystem>().pauseMenuCanvasGroup;
+		Assert.Equal(1f, pauseMenu.alpha);
 		Move(middle, 2, 0);
-		Run("click GameMenuSystem.TogglePauseMenu", "wait 0.5");
+		Run("click GameMenuSystem.TogglePauseMenu", "click GameMenuSystem.ToggleShareMenu", "wait 0.5");
+		Assert.Equal(0f, pauseMenu.alpha);
 		Assert.DoesNotContain("Sound: Plop", log);
 		Assert.DoesNotContain(log, l => l.StartsWith("Error"));
 

@@ -81,15 +81,9 @@ public class GameMenuSystem : MonoBehaviour
 
 		pauseMenuCanvasGroup.alpha = alphaValue;
 
-		if (alphaValue == 1.0f)
-		{
-			isPauseMenuOn = true;
-		}
-
 		if (alphaValue == 0.0f)
 		{
 			pauseMenuCanvasGroup.interactable = false;
-			isPauseMenuOn = false;
 		}
 	}
 

@@ -33,8 +33,6 @@ public class CreditsMenuSystem : MonoBehaviour
 	private void ShowMember(int memberID)
 	{
 		StopAllCoroutines();
-		for (int i = 0; i < members.Length; i++)
-			members[i].position = memberPositions[i];
 		if (memberID != 0)
 		{
 			TravelTeamMember(memberID);

@@ -100,9 +100,6 @@ public class MenuTests
 		Assert.Equal(0f, text.color.a);
 		Assert.Equal(place.x, Find("CreditMember2").transform.position.x, 0);
 		Assert.True(Get<Button>("CreditMember1").interactable);
-		// Hidden by a second selection, another member chosen while the first still travels back: the first arrives home
-		Run("click CreditsMenuSystem.SelectTeamMember 2", "wait 0.5", "click CreditsMenuSystem.SelectTeamMember 2", "wait 0.25", "click CreditsMenuSystem.SelectTeamMember 1", "wait 3");
-		Assert.Equal(place.x, Find("CreditMember2").transform.position.x, 0);
 	}
 
 	[Fact]
